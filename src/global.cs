@@ -105,7 +105,7 @@ public class global : MonoBehaviour {
 	private int cursorSizeY = 32;
 	private int levelSelectCurrentPage = 1;
 	
-	public int[] mapsCount = new int[10];
+	public int[] mapsCount = new int[11];
 	
 	public ArrayList worlds;
 	
@@ -171,6 +171,8 @@ public class global : MonoBehaviour {
 	}
 	
 	void OnGUI () {
+		// The crosshair, centred on the mouse (GUI y runs down the screen).
+		GUI.DrawTexture(new Rect(Input.mousePosition.x - cursorSizeX / 2, Screen.height - Input.mousePosition.y - cursorSizeY / 2, cursorSizeX, cursorSizeY), myCursor);
 	}
 	
 	void Update(){
@@ -388,6 +390,11 @@ public class global : MonoBehaviour {
 					// This wipes every PlayerPrefs key: stars, unlocks, audio setting and current
 					// world.
 					PlayerPrefs.DeleteAll();
+				} else if (obj.transform.parent != null && obj.transform.parent.name.StartsWith("BlockInventory") && currentGrid == "blockHolderGrid") {
+					// An inventory item goes into the selected holder of its own grid.
+					instantiateBlock(name);
+				} else if (obj.transform.parent != null && obj.transform.parent.name.StartsWith("ExplosionInventory") && currentGrid == "explosionHolderGrid") {
+					instantiateBomb(name);
 				}
 			}				
 		}
@@ -528,11 +535,11 @@ public class global : MonoBehaviour {
 	}
 	
 	public void CreateExplosion(Vector3 explosionPos, int bomb) {
-		float power = explosionPower;
+		// A molotov (type 4) is a gentle push.
+		float power = (bomb == 4) ? 5.0f : explosionPower;
 		if (!AudioListener.pause) {
 			if (bomb == 4) {
 				sndMolov.Play();
-				power = 5.0f;
 			} else {
 				// Pitch is overwritten on the next line. Volume and pitch end up equal, somewhere
 				// between 0.7 and 2.0.
@@ -1445,6 +1452,9 @@ public class global : MonoBehaviour {
 			}
 		}
 		
+		// Each design starts empty.
+		currentEditorLevelBlocks = new int[5, 7];
+		currentEditorLevelExplosions = new int[8];
 		Instantiate(blockInventory, new Vector3(6.86f, 3.0f, 4.83f), Quaternion.identity);
 		Instantiate(explosiveInventory, new Vector3(6.59f, 3f, 3.17f), Quaternion.identity);
 		
@@ -1461,6 +1471,10 @@ public class global : MonoBehaviour {
 			float posX = levelEditorSelectedBlockHolder.transform.position.x;
 			float posY = 1f;
 			float posZ = levelEditorSelectedBlockHolder.transform.position.z;
+			// The holder's number is row * 7 + column; the type is the code that loadLevel reads.
+			int cell = int.Parse(levelEditorSelectedBlockHolder.name.Substring("blockHolder".Length));
+			int type = System.Array.IndexOf(new string[] {"Block Bad(Clone)", "Block Good(Clone)", "Block Stone(Clone)", "Block Cardboard(Clone)", "Block Glass(Clone)", "Block Explosive(Clone)", "Block Metal(Clone)", "Block Cloud(Clone)"}, id) + 1;
+			if (type > 0) currentEditorLevelBlocks[cell / 7, cell % 7] = type;
 			if (id == "Block Bad(Clone)") { //block1
 				Transform blockTrans = (Transform)Instantiate(blockBad, new Vector3(posX-0.03f, posY, posZ), Quaternion.identity);
 				blockTrans.GetComponent<Rigidbody>().useGravity = false;
@@ -1495,6 +1509,10 @@ public class global : MonoBehaviour {
 			float posX = levelEditorSelectedBlockHolder.transform.position.x;
 			float posY = 1f;
 			float posZ = levelEditorSelectedBlockHolder.transform.position.z;
+			// The holder's number is the bomb slot.
+			int slot = int.Parse(levelEditorSelectedBlockHolder.name.Substring("blockHolder".Length));
+			int type = System.Array.IndexOf(new string[] {"BombBasic", "BombDmite", "BombTNT", "BombMolotov"}, id) + 1;
+			if (type > 0) currentEditorLevelExplosions[slot] = type;
 			if (id == "BombBasic") {
 				Transform tmpBombTrans = (Transform)Instantiate(bombBasic, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
 			}
@@ -1617,6 +1635,9 @@ public class global : MonoBehaviour {
 		  	mapsWrite.Dispose();
 		}
 		
+		// The new level is read back and played as world 10.
+		GameObject.FindGameObjectWithTag("bg").GetComponent<mapCreator>().buildMaps();
+		curWorld = 10;
 		curLevel = level;
 		StartCoroutine(loadLevel(curLevel, curWorld));
 	}
@@ -1666,12 +1687,14 @@ public class global : MonoBehaviour {
 		try {
 			for (int y = 1; y <= mapsCount[world]; y++) {
 				if (y != level) {
+					// Each kept level is written from its own map, bombs, score and collectibles.
+					Level kept = ((World) worlds[world - 1]).levels[y - 1] as Level;
 				  	mapsWrite.WriteLine("-Level " + (y - skippedLevel) + "-");
 					for (int i = 0; i < 5; i++)
 					{ 
 							for (int x = 0; x < 7; x++)
 							{
-							int blockType = this.map[i, x];
+							int blockType = kept.map[i, x];
 							if (x < 6)
 							{
 								if (blockType > 0)
@@ -1693,7 +1716,7 @@ public class global : MonoBehaviour {
 					int zeroCount = 0;
 					for (int i = 0; i < 7; i++)
 					{
-						int bombType = this.bombs[i];
+						int bombType = kept.bombs[i];
 						if (bombType > 0)
 				      		mapsWrite.Write(bombType + ",");
 						else
@@ -1712,7 +1735,11 @@ public class global : MonoBehaviour {
 					}
 					mapsWrite.WriteLine("-Score-");
 					j = 0;
-					mapsWrite.WriteLine(stars[0] + "," + stars[1]);
+					mapsWrite.WriteLine(kept.stars[0] + "," + kept.stars[1]);
+					mapsWrite.WriteLine("-Collectibles-");
+					for (int c = 0; c < 3; c++) {
+						mapsWrite.WriteLine(kept.collectibles[c, 0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + kept.collectibles[c, 1].ToString(System.Globalization.CultureInfo.InvariantCulture));
+					}
 			    } else {
 			    	// From here on, each level number written is one lower.
 			    	skippedLevel = 1;
@@ -1722,6 +1749,8 @@ public class global : MonoBehaviour {
 		} finally {
 			mapsWrite.Dispose();
 		}
+		// The level list is read again so that it matches the file.
+		GameObject.FindGameObjectWithTag("bg").GetComponent<mapCreator>().buildMaps();
 	}
 	
 	// Used for Google Analytics
@@ -1784,6 +1813,10 @@ public class global : MonoBehaviour {
 				moveTo = -8f;
 			}
 		}
+		GameObject comicObject = GameObject.Find(comic);
+		if (comicObject != null) {
+			iTween.MoveTo(comicObject, iTween.Hash("x", moveTo, "y", animY, "z", animZ, "time", 1));
+		}
 	}
 	
 	// AUDIO
@@ -1813,6 +1846,7 @@ public class global : MonoBehaviour {
 	
 	public void toggleBuyGameGraphic(string mode) {
 		if (mode.Equals("show")) {
+			GameObject.FindGameObjectWithTag("adDialog").transform.position = new Vector3(4.6f, 13f, 4.5f);
 		} else {
 			GameObject.FindGameObjectWithTag("adDialog").transform.position = new Vector3(10f, 13f, 9f);
 		}

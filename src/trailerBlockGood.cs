@@ -17,8 +17,8 @@ public class trailerBlockGood : MonoBehaviour {
 	}
 	
 	void Update () {		
-		// Length counts every element (4 here), not rows.
-		if (Time.time > waitTime && curQueue < eyeQueue.Length - 2) {
+		// Each row waits, blinks and looks once; a waitTime of -1 means the queue is done.
+		if (Time.time > waitTime && waitTime >= 0 && curQueue < eyeQueue.GetLength(0)) {
 			// An empty nextEyes means the blink frame comes next; otherwise the chosen eyes follow
 			// after blinkTime.
 			if (nextEyes.Equals(string.Empty)) {
@@ -39,7 +39,7 @@ public class trailerBlockGood : MonoBehaviour {
 			}
 			else {				
 				transform.Find("Eyes").renderer.material.mainTexture = (Texture2D)Resources.Load(nextEyes);				
-				if (curQueue < eyeQueue.Length - 2) {
+				if (curQueue < eyeQueue.GetLength(0) - 1) {
 					curQueue++;					
 					waitTime = Time.time + eyeQueue[curQueue, 0];	
 				}

@@ -1628,6 +1628,8 @@ public class global : MonoBehaviour {
 	        		mapsWrite.WriteLine("0");
 	        	}
 			}
+			// A full queue has no zeros to end its line.
+			if (zeroCount == 0) mapsWrite.WriteLine();
 			mapsWrite.WriteLine("-Score-");
 			mapsWrite.WriteLine("200,100");
 		    mapsWrite.Close();
@@ -1733,6 +1735,8 @@ public class global : MonoBehaviour {
 						else
 				      		mapsWrite.WriteLine("0");
 					}
+					// A full queue has no zeros to end its line.
+					if (zeroCount == 0) mapsWrite.WriteLine();
 					mapsWrite.WriteLine("-Score-");
 					j = 0;
 					mapsWrite.WriteLine(kept.stars[0] + "," + kept.stars[1]);

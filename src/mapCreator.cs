@@ -50,7 +50,8 @@ public class mapCreator : MonoBehaviour {
 	}
 	
 	int[] numbers (string line) {
-		string[] parts = line.Split(',');
+		// A full bomb queue is written with a comma after its last bomb.
+		string[] parts = line.Split(new char[] {','}, System.StringSplitOptions.RemoveEmptyEntries);
 		int[] values = new int[parts.Length];
 		for (int i = 0; i < parts.Length; i++) values[i] = int.Parse(parts[i].Trim());
 		return values;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 
 /**
@@ -1742,7 +1743,7 @@ public class global : MonoBehaviour {
 					mapsWrite.WriteLine(kept.stars[0] + "," + kept.stars[1]);
 					mapsWrite.WriteLine("-Collectibles-");
 					for (int c = 0; c < 3; c++) {
-						mapsWrite.WriteLine(kept.collectibles[c, 0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + kept.collectibles[c, 1].ToString(System.Globalization.CultureInfo.InvariantCulture));
+						mapsWrite.WriteLine(kept.collectibles[c, 0].ToString(CultureInfo.InvariantCulture) + "," + kept.collectibles[c, 1].ToString(CultureInfo.InvariantCulture));
 					}
 			    } else {
 			    	// From here on, each level number written is one lower.

@@ -102,7 +102,6 @@ namespace UnityEngine {
 	public class Collision {
 		public ContactPoint[] contacts;
 		public Vector3 relativeVelocity;
-		public Collider collider;
 	}
 
 	public struct Ray {
@@ -231,7 +230,7 @@ namespace UnityEngine {
 		static Collision hit(Collider self, Collider other) {
 			Vector3 mineV = self.rigidbody != null ? self.rigidbody.velocity : Vector3.zero, otherV = other.rigidbody != null ? other.rigidbody.velocity : Vector3.zero;
 			ContactPoint contact = new ContactPoint { normal = (self.transform.position - other.transform.position).normalized };
-			return new Collision { contacts = new[] { contact }, relativeVelocity = otherV - mineV, collider = other };
+			return new Collision { contacts = new[] { contact }, relativeVelocity = otherV - mineV };
 		}
 	}
 }

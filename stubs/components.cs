@@ -144,16 +144,10 @@ namespace UnityEngine {
 		public static float friction = 20;
 		internal static HashSet<KeyValuePair<Collider, Collider>> pairs = new HashSet<KeyValuePair<Collider, Collider>>();
 
-		static List<T> live<T>() where T : Component {
-			List<T> all = new List<T>();
-			foreach (GameObject go in Engine.scene) foreach (Component c in go.components) if (c is T) all.Add((T)c);
-			return all;
-		}
-
 		// The nearest enabled collider box under a ray straight down.
 		public static bool Raycast(Ray ray, out RaycastHit hit) {
 			hit = new RaycastHit();
-			foreach (Collider c in live<Collider>()) {
+			foreach (Collider c in Engine.live<Collider>()) {
 				Vector3 lo = c.min, hi = c.max;
 				if (!c.enabled || ray.origin.x < lo.x || ray.origin.x > hi.x || ray.origin.z < lo.z || ray.origin.z > hi.z) continue;
 				if (hi.y <= ray.origin.y && (hit.collider == null || hi.y > hit.point.y)) {
@@ -166,7 +160,7 @@ namespace UnityEngine {
 		}
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius) {
-			return live<Collider>().FindAll(c => c.enabled && (closest(c, position) - position).magnitude <= radius).ToArray();
+			return Engine.live<Collider>().FindAll(c => c.enabled && (closest(c, position) - position).magnitude <= radius).ToArray();
 		}
 
 		static Vector3 closest(Collider c, Vector3 p) {
@@ -181,8 +175,8 @@ namespace UnityEngine {
 
 		// Bodies slide by their velocity across the board, which stops motion into it, and slow to rest.
 		internal static void step(float dt) {
-			List<Collider> colliders = live<Collider>();
-			foreach (Rigidbody body in live<Rigidbody>()) {
+			List<Collider> colliders = Engine.live<Collider>();
+			foreach (Rigidbody body in Engine.live<Rigidbody>()) {
 				if (body.isKinematic || body.gone) continue;
 				Vector3 v = new Vector3(body.velocity.x, 0, body.velocity.z);
 				body.velocity = v;
@@ -198,7 +192,7 @@ namespace UnityEngine {
 			}
 			Camera cam = Camera.main;
 			if (cam == null) return;
-			foreach (Renderer r in live<Renderer>()) {
+			foreach (Renderer r in Engine.live<Renderer>()) {
 				bool seen = cam.sees(r.transform.position);
 				if (r.seen && !seen) r.gameObject.SendMessage("OnBecameInvisible");
 				r.seen = seen;

@@ -52,14 +52,14 @@ namespace UnityEngine {
 		public static void Step() {
 			frame++;
 			Input.next();
-			foreach (MonoBehaviour m in behaviours()) if (!m.gone) call(m, "Update");
+			foreach (MonoBehaviour m in live<MonoBehaviour>()) if (!m.gone) call(m, "Update");
 			foreach (Coroutine r in routines.ToArray()) {
 				if (r.owner.gone) routines.Remove(r);
 				else if (now >= r.due - 1e-6 && !advance(r)) routines.Remove(r);
 			}
 			Physics.step(delta);
 			GUI.drawn.Clear();
-			foreach (MonoBehaviour m in behaviours()) if (!m.gone) call(m, "OnGUI");
+			foreach (MonoBehaviour m in live<MonoBehaviour>()) if (!m.gone) call(m, "OnGUI");
 			foreach (KeyValuePair<Object, double> d in destroys.ToArray()) {
 				if (now >= d.Value - 1e-6) {
 					destroys.Remove(d);
@@ -74,12 +74,13 @@ namespace UnityEngine {
 
 		// Sends a message to every live behaviour, as the engine does on quitting.
 		public static void Broadcast(string method) {
-			foreach (MonoBehaviour m in behaviours()) call(m, method);
+			foreach (MonoBehaviour m in live<MonoBehaviour>()) call(m, method);
 		}
 
-		internal static List<MonoBehaviour> behaviours() {
-			List<MonoBehaviour> all = new List<MonoBehaviour>();
-			foreach (GameObject go in scene) foreach (Component c in go.components) if (c is MonoBehaviour) all.Add((MonoBehaviour)c);
+		// The components of type T on the scene's live objects.
+		internal static List<T> live<T>() where T : Component {
+			List<T> all = new List<T>();
+			foreach (GameObject go in scene) foreach (Component c in go.components) if (c is T) all.Add((T)c);
 			return all;
 		}
 

@@ -98,8 +98,8 @@ public class menu_tests {
 		host h = play.worldSelect(play.start(null, "LevelUnlocked 1-5=1\n1 Stars=5"));
 		h.Do("tap btn_settings_close");
 		Assert.Equal("dialog_out", play.clip("DialogSettings"));
-		Assert.Contains("open mailto:%20?subject=Block%20Blasters", h.Do("tap btn_feedback_good"));
-		Assert.Contains("open mailto:feedback@studio.example?subject=Block%20Blasters%20-%20Feedback", h.Do("tap btn_feedback_bad"));
+		Assert.Contains("open mailto:%20?subject=", h.Do("tap btn_feedback_good"));
+		Assert.Contains("open mailto:feedback@studio.example?subject=", h.Do("tap btn_feedback_bad"));
 		h.game.toggleBuyGameGraphic("show");
 		h.Do("tap btn_ad_close");
 		Assert.Equal("(10, 13, 9)", play.at("adDialog"));

@@ -17,7 +17,7 @@ public class glass : MonoBehaviour {
 	
 	void Update(){
 		// The speed is sampled each frame, so the jump between frames depends on the frame rate.
-		Vector3 point=transform.InverseTransformPoint(new Vector3(0,-0.2f,0));
+		Vector3 point=transform.TransformPoint(new Vector3(0,-0.2f,0));
 		float vel=rigidbody.GetPointVelocity(point).magnitude;
 		
 		if ((Mathf.Abs(vel-velocity)>impact_strength)&&transform.renderer.enabled){

@@ -245,8 +245,9 @@ public class global : MonoBehaviour {
 							if (Physics.Raycast(ray,out hit)) {
 								string name = hit.transform.name;
 								// Buttons and the TNT trigger are never used as bomb targets.
-								// Those names are routed to their actions instead.
-								if (!name.Contains("btn") && !name.Contains("triggerTNT")) {
+								// Those names are routed to their actions instead, as is any
+								// tap once the bombs are used up.
+								if (!name.Contains("btn") && !name.Contains("triggerTNT") && bombCount < currentLevelTotalBombs) {
 									Vector3 pos = hit.point;
 									// bombs[bombCount] holds the type of the next unused slot.
 									// Type 2 is dynamite, 3 is TNT, and any other type explodes at
@@ -829,6 +830,8 @@ public class global : MonoBehaviour {
 		GameObject[] objects = (GameObject[]) Object.FindSceneObjectsOfType(typeof(GameObject)); // Unity-iPhone doesn't support the shortcut "as" so you need to do the full cast
 		for (int i = 0; i < objects.Length; i++) {
 			GameObject obj = objects[i];
+			// A child destroyed with its parent earlier in the loop reads as null.
+			if (obj == null) continue;
 			// Destroy blocks
 			if (obj.name.IndexOf("Block") == 0 || obj.name.StartsWith("levelSelectPage")) {
 				Object.DestroyImmediate(obj);
@@ -985,6 +988,8 @@ public class global : MonoBehaviour {
 		GameObject[] objects = (GameObject[]) Object.FindSceneObjectsOfType(typeof(GameObject)); // Unity-iPhone doesn't support the shortcut "as" so you need to do the full cast
 		for (int i = 0; i < objects.Length; i++) {
 			GameObject obj = objects[i];
+			// A child destroyed with its parent earlier in the loop reads as null.
+			if (obj == null) continue;
 			// Destroy blocks
 			if (obj.name.IndexOf("Block") == 0) {
 				Object.DestroyImmediate(obj);
@@ -1060,6 +1065,8 @@ public class global : MonoBehaviour {
 		GameObject[] objects = (GameObject[]) Object.FindSceneObjectsOfType(typeof(GameObject));// Unity-iPhone doesn't support the shortcut "as" so you need to do the full cast
 		for (int i = 0; i < objects.Length; i++) {
 			GameObject obj = objects[i];
+			// A child destroyed with its parent earlier in the loop reads as null.
+			if (obj == null) continue;
 			// Destroy blocks
 			if (obj.name.IndexOf("Block") == 0) {
 				Object.DestroyImmediate(obj);
@@ -1099,6 +1106,8 @@ public class global : MonoBehaviour {
 	// Unity-iPhone doesn't support the shortcut "as" so you need to do the full cast
 		for (int i = 0; i < objects.Length; i++) {
 			GameObject obj = objects[i];
+			// A child destroyed with its parent earlier in the loop reads as null.
+			if (obj == null) continue;
 			// Destroy blocks
 			if (obj.name.IndexOf("Block") == 0) {
 				Object.DestroyImmediate(objects[i].gameObject);
@@ -1293,6 +1302,8 @@ public class global : MonoBehaviour {
 		GameObject[] objects = (GameObject[]) Object.FindSceneObjectsOfType(typeof(GameObject));// Unity-iPhone doesn't support the shortcut "as" so you need to do the full cast
 		for (int i = 0; i < objects.Length; i++) {
 			GameObject obj = objects[i];
+			// A child destroyed with its parent earlier in the loop reads as null.
+			if (obj == null) continue;
 			// Destroy blocks
 			if (obj.name.IndexOf("Block") == 0 || obj.name.StartsWith("levelSelectPage")) {
 				Object.DestroyImmediate(obj);
@@ -1532,6 +1543,8 @@ public class global : MonoBehaviour {
 		int level = mapsCount[10] + 1;
 		for (int k = 0; k < objects.Length; k++) {
 			GameObject obj = objects[k];
+			// A child destroyed with its parent earlier in the loop reads as null.
+			if (obj == null) continue;
 			// Remove inventory
 			if (obj.name.IndexOf("BlockInventory") == 0) {
 				Object.DestroyImmediate(objects[k].gameObject);

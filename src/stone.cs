@@ -18,7 +18,7 @@ public class stone : MonoBehaviour {
 	void Update () {
 		// Speed is sampled at a point below the block; the change since last frame, not a
 		// collision, counts as a hit here.
-		Vector3 bottomPoint = transform.InverseTransformPoint( new Vector3(0,-0.2f,0));
+		Vector3 bottomPoint = transform.TransformPoint( new Vector3(0,-0.2f,0));
 		Vector3 relativeVel = rigidbody.GetPointVelocity (bottomPoint);
 		float currVel = relativeVel.magnitude;
 		float diff = Mathf.Abs (currVel - velocity);

@@ -8,7 +8,12 @@ namespace UnityEngine {
 
 	public class Object {
 		internal bool destroyed;
-		public virtual string name { get; set; }
+		string named;
+		// A destroyed object's name can't be read, as in Unity.
+		public virtual string name {
+			get { if (gone) throw new MissingReferenceException("The object has been destroyed but you are still trying to access it."); return named; }
+			set { named = value; }
+		}
 		internal virtual bool gone { get { return destroyed; } }
 
 		// A destroyed object equals null and tests false, as in Unity.
@@ -47,6 +52,10 @@ namespace UnityEngine {
 			for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
 			return (Object[])typed;
 		}
+	}
+
+	public class MissingReferenceException : Exception {
+		public MissingReferenceException(string message) : base(message) { }
 	}
 
 	public sealed class GameObject : Object {
@@ -187,7 +196,8 @@ namespace UnityEngine {
 
 		public void Rotate(float x, float y, float z) { rotation.eulerAngles += new Vector3(x, y, z); }
 
-		public Vector3 InverseTransformPoint(Vector3 point) { return point - pos; }
+		// Rotation and scale are left out, as the stand-in's physics turns nothing.
+		public Vector3 TransformPoint(Vector3 point) { return point + pos; }
 	}
 
 	public class MonoBehaviour : Component {

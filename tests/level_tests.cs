@@ -15,6 +15,14 @@ public class level_tests {
 		Assert.Equal(new[] { "(2.84, 2, 1.31)", "(3.72, 2, 1.31)", "(4.6, 2, 1.31)" }, play.all("starCollectible").Select(s => s.transform.position.ToString()));
 		Assert.Equal("BombBasic BombMolotov BombMolotov BombMolotov BombMolotov BombBasic BombBasic", string.Join(" ", play.all("Bomb").Select(b => b.name.Replace("(Clone)", ""))));
 		Assert.Equal(7, h.game.currentLevelTotalBombs);
+		// Won with the stone, and its cracked children, still on the board.
+		h.Do("tap 4.6 3.74");
+		Assert.DoesNotContain("error", h.Do("tap btn_menu"));
+		h.Do(play.tapLevel(5));
+		h.Do("wait 3");
+		h.Do("tap 4.6 3.74");
+		Assert.DoesNotContain("error", h.Do("tap btn_play"));
+		Assert.Equal(6, h.game.curLevel);
 	}
 
 	[Fact]
@@ -65,6 +73,7 @@ public class level_tests {
 		h.Do("tap 7.24 3.74");
 		Assert.Equal(2, play.all("BombTNT(Clone)").Count(b => b.tag == "bombTNT"));
 		Assert.True(GameObject.Find("red_glow").renderer.enabled);
+		Assert.DoesNotContain("error", h.Do("tap 1.96 3.74"));
 		h.Do("wait 1");
 		Assert.Equal(2, play.all("Block Bad").Length);
 		Assert.Equal("dialog_out", play.clip("Dialog"));
@@ -158,6 +167,8 @@ public class level_tests {
 		h.Do("tap btn_play");
 		Assert.Equal(2, h.game.curLevel);
 		Assert.Equal(2, play.all("Block Bad").Length);
+		h.Do("wait 2");
+		Assert.DoesNotContain("error", h.Do("tap btn_retry2"));
 	}
 
 	[Fact]
@@ -176,8 +187,13 @@ public class level_tests {
 		h.Do("tap btn_levelEditor");
 		h.Do("tap 4.6 2.93");
 		h.Do("tap 10.36 8.03");
+		for (int i = 0; i < 7; i++) {
+			h.Do(System.FormattableString.Invariant($"tap {1.8f + i * 1.02f} 0.5"));
+			h.Do("tap 11.39 2.67");
+		}
 		h.Do("tap btn_levelEditorPlay");
 		Assert.Contains("-Level 2-\n0,0,0,0,0,0,0\n0,0,0,0,0,0,0\n0,0,0,1,0,0,0\n", File.ReadAllText(Application.dataPath + "/maps10.txt"));
+		Assert.Contains("-Bombs-\n1,1,1,1,1,1,1,\n-Score-", File.ReadAllText(Application.dataPath + "/maps10.txt"));
 		Assert.Equal(new[] { 10, 2 }, new[] { h.game.curWorld, h.game.curLevel });
 	}
 

@@ -622,6 +622,7 @@ public class global : MonoBehaviour {
 		
 		currentLevelStarsCollected = 0;
 		existsTriggerTNT = false;
+		existsDynamite = false;
 		currentLevelTotalBombs = 0;
 		bombCount = 0;
 		
@@ -991,7 +992,7 @@ public class global : MonoBehaviour {
 			// A child destroyed with its parent earlier in the loop reads as null.
 			if (obj == null) continue;
 			// Destroy blocks
-			if (obj.name.IndexOf("Block") == 0) {
+			if (obj.name.IndexOf("Block") == 0 || obj.name.StartsWith("levelSelectPage")) {
 				Object.DestroyImmediate(obj);
 			}
 			// Destroy all bombs
@@ -1767,8 +1768,9 @@ public class global : MonoBehaviour {
 		} finally {
 			mapsWrite.Dispose();
 		}
-		// The level list is read again so that it matches the file.
+		// The level list is read again so that it matches the file, and level select with it.
 		GameObject.FindGameObjectWithTag("bg").GetComponent<mapCreator>().buildMaps();
+		levelSelectMenu(world);
 	}
 	
 	// Used for Google Analytics

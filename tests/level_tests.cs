@@ -64,6 +64,13 @@ public class level_tests {
 		Assert.Equal(new[] { "Block Bad(Clone) (7.24, 1, 1.31)" }, names("Block"));
 		Assert.Equal("dialog_in", play.clip("Dialog"));
 		Assert.True(play.shown("dialog_txt_again"));
+		// A retry while dynamite counts down leaves none pending.
+		h = play.level(7);
+		h.Do("tap 5 5");
+		h.Do("wait 1.5");
+		h.Do("tap btn_retry2");
+		h.Do("wait 2");
+		Assert.False(h.game.existsDynamite);
 	}
 
 	[Fact]

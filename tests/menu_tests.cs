@@ -81,6 +81,7 @@ public class menu_tests {
 		h.Do(play.tapLevel(2));
 		Assert.Equal(play.maps(2), File.ReadAllText(Application.dataPath + "/maps1.txt"));
 		Assert.Equal(23, h.game.mapsCount[1]);
+		Assert.Equal(23, play.all("btn_selectLevel(Clone)").Length);
 	}
 
 	[Fact]

@@ -18,9 +18,10 @@ public static class play {
 		"0000001 0000000 0004000 0000000 0000000|41|" + stars,
 		"0001000 0000000 0000030 0000000 5000000|1444411|" + stars,
 		"1000000 0000000 0002000 0000000 0000000|11|" + stars,
+		"1000000 0000000 0000000 0000000 0000000|21|" + stars,
 	};
 
-	// Six test levels, then copies of the first up to 24; without level "skip", renumbered.
+	// Seven test levels, then copies of the first up to 24; without level "skip", renumbered.
 	public static string maps(int skip = 0) {
 		string text = "";
 		for (int n = 1, number = 1; n <= 24; n++) {

@@ -196,7 +196,7 @@ namespace UnityEngine {
 
 		public void Rotate(float x, float y, float z) { rotation.eulerAngles += new Vector3(x, y, z); }
 
-		// Rotation and scale are left out, as the stand-in's physics turns nothing.
+		// Rotation and scale are left out: the stand-in's bodies move at one speed all over.
 		public Vector3 TransformPoint(Vector3 point) { return point + pos; }
 	}
 

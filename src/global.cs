@@ -582,14 +582,14 @@ public class global : MonoBehaviour {
 	}
 	
 	public void useNextBomb() {
-		Renderer[] renderComponents = aryBombs[bombCount].gameObject.GetComponentsInChildren<Renderer>();
+		Renderer[] renderComponents = aryBombs[bombCount].GetComponentsInChildren<Renderer>();
 		for(int i = 0; i < renderComponents.Length; i++) {
 	         renderComponents[i].enabled = false;
 		}
 		
 		// DestroyImmediate is used so the slot reads as null in the same frame, for the check in
 		// Update.
-		Object.DestroyImmediate(aryBombs[bombCount].gameObject);
+		Object.DestroyImmediate(aryBombs[bombCount]);
 		
 		// Start a count down before they can check for win or lose
 		gameMenuButtonTimeout = Time.time + 2.0f;
@@ -844,7 +844,7 @@ public class global : MonoBehaviour {
 			
 			// Hide level selector dialog
 			else if (obj.name.IndexOf("Dialog") == 0 && obj.transform.position.z < 5.0f) {
-				objects[i].gameObject.GetComponent<Animation>().Play("dialog_out");
+				obj.GetComponent<Animation>().Play("dialog_out");
 			}
 			
 			// Hide level selector icons
@@ -1001,7 +1001,7 @@ public class global : MonoBehaviour {
 			} 
 			// Hide level selector dialog
 			else if (obj.name.IndexOf("Dialog") == 0 && obj.transform.position.z < 5.0f) {
-				objects[i].gameObject.GetComponent<Animation>().Play("dialog_out");
+				obj.GetComponent<Animation>().Play("dialog_out");
 			}
 			// Hide level selector icons
 			else if (obj.name.IndexOf("btn_retry2") == 0) {
@@ -1111,11 +1111,11 @@ public class global : MonoBehaviour {
 			if (obj == null) continue;
 			// Destroy blocks
 			if (obj.name.IndexOf("Block") == 0) {
-				Object.DestroyImmediate(objects[i].gameObject);
+				Object.DestroyImmediate(obj);
 			}
 			// Destroy all bombs
 			else if (obj.name.IndexOf("Bomb") == 0) {
-				Object.DestroyImmediate(objects[i].gameObject);
+				Object.DestroyImmediate(obj);
 			} 
 			
 			// Hide level selector dialog
@@ -1132,12 +1132,12 @@ public class global : MonoBehaviour {
 				obj.collider.enabled = false;
 			}
 			else if (obj.name.IndexOf("triggerTNT") == 0) {
-				Object.DestroyImmediate(objects[i].gameObject);
+				Object.DestroyImmediate(obj);
 			}
 			
 			// Destroy collectibles
 			else if (obj.name.IndexOf("starCollectible") == 0) {
-				Object.DestroyImmediate(objects[i].gameObject);
+				Object.DestroyImmediate(obj);
 			}
 		}
 		
@@ -1207,7 +1207,7 @@ public class global : MonoBehaviour {
 	// Builds level selector buttons
 	private void buildLevelSelectorButtons(int world) {
 		// The world index is 1-based, as it is in loadLevel.
-		int numOfMaps = (((World) worlds[(world - 1)]) as World).levels.Count;
+		int numOfMaps = ((World) worlds[world - 1]).levels.Count;
 		GameObject btn;
 		
 		Transform pageTrans = (Transform)Instantiate(levelSelectorPage, new Vector3(0,0,0), Quaternion.identity);
@@ -1225,7 +1225,7 @@ public class global : MonoBehaviour {
 		int level = 1;
 		for (; level <= numOfMaps; level++) {
 			Transform btnTrans = (Transform)Instantiate(btn_selectLevel, new Vector3(xPos,posY,posZ), Quaternion.identity);
-			btnTrans.transform.parent = pageTrans;
+			btnTrans.parent = pageTrans;
 			btn = btnTrans.gameObject;
 
 			// Level 1 is always playable. Other levels need their unlock flag.
@@ -1234,18 +1234,18 @@ public class global : MonoBehaviour {
 				text_levelNumber.renderer.enabled = true;
 				
 				Transform mS = (Transform)Instantiate(miniStar, new Vector3(xPos-0.1f,posY+1f,posZ-0.2f), Quaternion.identity);
-				mS.transform.parent = btnTrans;
+				mS.parent = btnTrans;
 				// One mini star lights per stored star. A score of 2 lights the first two.
 				if (PlayerPrefs.GetInt("Level "+world+"-"+level) < 1) {
 					mS.Find("On").renderer.enabled = false;
 				}
 				mS = (Transform)Instantiate(miniStar, new Vector3(xPos+0.3f,posY+1f,posZ-0.2f), Quaternion.identity);
-				mS.transform.parent = btnTrans;
+				mS.parent = btnTrans;
 				if (PlayerPrefs.GetInt("Level "+world+"-"+level) < 2) {
 					mS.Find("On").renderer.enabled = false;
 				}
 				mS = (Transform)Instantiate(miniStar, new Vector3(xPos+0.7f,posY+1f,posZ-0.2f), Quaternion.identity);
-				mS.transform.parent = btnTrans;
+				mS.parent = btnTrans;
 				if (PlayerPrefs.GetInt("Level "+world+"-"+level) < 3) {
 					mS.Find("On").renderer.enabled = false;
 				}
@@ -1258,7 +1258,7 @@ public class global : MonoBehaviour {
 			
 			text_levelNumber.GetComponent<TextMesh>().text = "" + level;
 			Transform textTrans = (Transform)Instantiate(text_levelNumber, new Vector3(xPos+textXAxis,3.0f,posZ+1.1f), Quaternion.Euler(90, 0f, 0f));
-			textTrans.transform.parent = btnTrans;
+			textTrans.parent = btnTrans;
 			
 			btn.GetComponent<levelSelectButtons>().setLevel(level);
 			
@@ -1279,7 +1279,7 @@ public class global : MonoBehaviour {
 				
 				// Close page
 				if (level > 13) {
-					pageTrans.transform.position = new Vector3(11f, 0f, 0f);
+					pageTrans.position = new Vector3(11f, 0f, 0f);
 				}
 				
 				// New page
@@ -1294,7 +1294,7 @@ public class global : MonoBehaviour {
 		// After the loop, level is the map count plus 1. With 24 maps it is 25, which parks the
 		// last, empty page off-screen.
 		if (level > 12) {
-			pageTrans.transform.position = new Vector3(11f, 0f, 0f);
+			pageTrans.position = new Vector3(11f, 0f, 0f);
 		}
 	}
 	
@@ -1359,7 +1359,7 @@ public class global : MonoBehaviour {
 		}else {
 			newBlock = (Transform)Instantiate(blockBad, new Vector3(Random.Range(1f, 9.7f), 1.0f, 10.0f), Quaternion.identity);
 		}
-		newBlock.transform.Rotate(0f, Random.Range(0, 360), 0f);
+		newBlock.Rotate(0f, Random.Range(0, 360), 0f);
 		blocksRained ++;
 		yield return new WaitForSeconds(0.5f);
 		// Rain stops after 110 blocks, or as soon as the title screen is left.
@@ -1385,11 +1385,11 @@ public class global : MonoBehaviour {
 			GameObject obj = objects[i];
 			// Destroy blocks
 			if (obj != null && obj.name.IndexOf("Block") == 0) {
-				Object.DestroyImmediate(objects[i].gameObject);
+				Object.DestroyImmediate(obj);
 			}
 			// Destroy all bombs
 			else if (obj != null && obj.name.IndexOf("Bomb") == 0) {
-				Object.DestroyImmediate(objects[i].gameObject);
+				Object.DestroyImmediate(obj);
 			}
 		}
 		
@@ -1429,11 +1429,11 @@ public class global : MonoBehaviour {
 			if (obj != null) {
 				// Destroy blocks
 				if (obj.name.IndexOf("Block") == 0) {
-					Object.DestroyImmediate(objects[i].gameObject);
+					Object.DestroyImmediate(obj);
 				}
 				// Destroy all bombs
 				else if (obj.name.IndexOf("Bomb") == 0) {
-					Object.DestroyImmediate(objects[i].gameObject);
+					Object.DestroyImmediate(obj);
 				} 
 				
 				// Hide level selector dialog
@@ -1460,7 +1460,7 @@ public class global : MonoBehaviour {
 				
 				// Destroy collectibles
 				else if (obj.name.IndexOf("starCollectible") == 0) {
-					Object.DestroyImmediate(objects[i].gameObject);
+					Object.DestroyImmediate(obj);
 				}
 			}
 		}
@@ -1548,7 +1548,7 @@ public class global : MonoBehaviour {
 			if (obj == null) continue;
 			// Remove inventory
 			if (obj.name.IndexOf("BlockInventory") == 0) {
-				Object.DestroyImmediate(objects[k].gameObject);
+				Object.DestroyImmediate(obj);
 			} 
 			
 			// Hide level selector dialog
@@ -1571,7 +1571,7 @@ public class global : MonoBehaviour {
 			
 			// Destroy blocks that have benn created
 			else if (obj.name.StartsWith("Block")) {
-				Object.DestroyImmediate(objects[k].gameObject);
+				Object.DestroyImmediate(obj);
 			}
 			
 			// Move explosion editor holder down 20
@@ -1580,12 +1580,12 @@ public class global : MonoBehaviour {
 			}
 			// Remove explosion inventory
 			else if (obj.name.IndexOf("ExplosionInventory") == 0) {
-				Object.DestroyImmediate(objects[k].gameObject);
+				Object.DestroyImmediate(obj);
 			} 
 			
 			// Destroy bombs added by player - if any
 			else if (obj.name.IndexOf("Bomb") == 0) {
-				Object.DestroyImmediate(objects[k].gameObject);
+				Object.DestroyImmediate(obj);
 			} 
 			
 			// Hide editor icons
@@ -1787,7 +1787,7 @@ public class global : MonoBehaviour {
 			// Every placed TNT explodes as type 3 and is removed straight away so it is not found
 			// again.
 			CreateExplosion(tmpBombs[i].transform.position, 3);
-			Object.DestroyImmediate(tmpBombs[i].gameObject);
+			Object.DestroyImmediate(tmpBombs[i]);
 		}
 		Object.DestroyImmediate(GameObject.FindGameObjectWithTag("triggerTNT"));
 		// Clearing the flag lets a loss be declared once the blocks settle.

@@ -39,10 +39,10 @@ public class stone : MonoBehaviour {
 			// child. If the child is missing, the look stays unchanged.
 			if (damage == 1 && transform.Find("Cracked"+damage) != null){
 				transform.renderer.enabled = false;
-				transform.Find("Cracked"+damage).transform.renderer.enabled = true;
+				transform.Find("Cracked"+damage).renderer.enabled = true;
 			}else if (transform.Find("Cracked"+damage) != null){					
-				transform.Find("Cracked"+(damage-1)).transform.renderer.enabled = false;
-				transform.Find("Cracked"+damage).transform.renderer.enabled = true;
+				transform.Find("Cracked"+(damage-1)).renderer.enabled = false;
+				transform.Find("Cracked"+damage).renderer.enabled = true;
 			}
 		}
 		// Stored every frame, so only sudden changes exceed impact_strength.
@@ -64,10 +64,10 @@ public class stone : MonoBehaviour {
 				Destroy (transform.gameObject);
 			if (damage == 1 && transform.Find("Cracked"+damage) != null){
 				transform.renderer.enabled = false;
-				transform.Find("Cracked"+damage).transform.renderer.enabled = true;
+				transform.Find("Cracked"+damage).renderer.enabled = true;
 			}else if (transform.Find("Cracked"+damage) != null){					
-				transform.Find("Cracked"+(damage-1)).transform.renderer.enabled = false;
-				transform.Find("Cracked"+damage).transform.renderer.enabled = true;
+				transform.Find("Cracked"+(damage-1)).renderer.enabled = false;
+				transform.Find("Cracked"+damage).renderer.enabled = true;
 			}
 		}
 	}

@@ -253,26 +253,24 @@ public class global : MonoBehaviour {
 									// Type 2 is dynamite, 3 is TNT, and any other type explodes at
 									// once at the hit point.
 									if (bombs[bombCount] == 2) {
-										Transform newBombTrans = (Transform)Instantiate(bombDmite, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
-										GameObject newBomb = newBombTrans.gameObject;
+										Transform newBomb = (Transform)Instantiate(bombDmite, pos, Quaternion.identity);
 										existsDynamite = true;
-										newBomb.transform.Find("BombDmite").GetComponent<DmiteController>().startCountdown();
+										newBomb.Find("BombDmite").GetComponent<DmiteController>().startCountdown();
 										if (!AudioListener.pause) {
-											newBomb.transform.Find("BombDmite").audio.Play();
+											newBomb.Find("BombDmite").audio.Play();
 										}
 										useNextBomb();
 									} else if (bombs[bombCount] == 3) {
-										Transform newBombTrans = (Transform)Instantiate(bombTNT, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
-										GameObject newBomb = newBombTrans.gameObject;
-										newBomb.transform.Find("BombTNT").Find("red_glow").renderer.enabled = true;
-										newBomb.transform.Find("BombTNT").Find("red_glow").GetComponent<Animation>().Play();
+										Transform newBomb = (Transform)Instantiate(bombTNT, pos, Quaternion.identity);
+										newBomb.Find("BombTNT").Find("red_glow").renderer.enabled = true;
+										newBomb.Find("BombTNT").Find("red_glow").GetComponent<Animation>().Play();
 										if (!AudioListener.pause) {
-											newBomb.transform.Find("BombTNT").audio.Play();
+											newBomb.Find("BombTNT").audio.Play();
 										}
 										// Only one trigger is spawned however many TNT bombs are
 										// placed. blastTNT detonates them all together.
 										if (!existsTriggerTNT) {
-											Transform triggerTrans = (Transform)Instantiate(triggerTNT, new Vector3(9.0f, 2.0f, 0.15f), Quaternion.identity);
+											Instantiate(triggerTNT, new Vector3(9.0f, 2.0f, 0.15f), Quaternion.identity);
 											existsTriggerTNT = true;
 										}
 										useNextBomb();
@@ -659,29 +657,29 @@ public class global : MonoBehaviour {
 				float posY = 1.0f;
 				// 1 = Bad
 				if (blockType == 1) {
-					Transform blockTrans = (Transform)Instantiate(blockBad, new Vector3(posX, posY, posZ), Quaternion.identity);
+					Instantiate(blockBad, new Vector3(posX, posY, posZ), Quaternion.identity);
 				// 2 = Good
 				} else if (blockType == 2) {
-					Transform blockTrans = (Transform)Instantiate(blockGood, new Vector3(posX, posY, posZ), Quaternion.identity);
+					Instantiate(blockGood, new Vector3(posX, posY, posZ), Quaternion.identity);
 				// 3 = Stone
 				} else if (blockType == 3) {
-					Transform blockTrans = (Transform)Instantiate(blockStone, new Vector3(posX, posY, posZ), Quaternion.identity);
+					Instantiate(blockStone, new Vector3(posX, posY, posZ), Quaternion.identity);
 				// 4 = Cardboard
 				} else if (blockType == 4) {
-					Transform blockTrans = (Transform)Instantiate(blockCardboard, new Vector3(posX, posY, posZ), Quaternion.identity);
+					Instantiate(blockCardboard, new Vector3(posX, posY, posZ), Quaternion.identity);
 				// 5 = Glass
 				} else if (blockType == 5) {
-					Transform blockTrans = (Transform)Instantiate(blockGlass, new Vector3(posX, posY, posZ), Quaternion.identity);
+					Instantiate(blockGlass, new Vector3(posX, posY, posZ), Quaternion.identity);
 				// 6 = Explosive
 				} else if (blockType == 6) {
-					Transform blockTrans = (Transform)Instantiate(blockExplosive, new Vector3(posX, posY, posZ), Quaternion.identity);
+					Instantiate(blockExplosive, new Vector3(posX, posY, posZ), Quaternion.identity);
 				// 7 = Metal
 				} else if (blockType == 7) {
-					Transform blockTrans = (Transform)Instantiate(blockMetal, new Vector3(posX, posY, posZ), Quaternion.identity);
+					Instantiate(blockMetal, new Vector3(posX, posY, posZ), Quaternion.identity);
 				// 8 = Cloud
 				} else if (blockType == 8) {
 					// Cloud blocks spawn 0.5 higher than the other block types.
-					Transform blockTrans = (Transform)Instantiate(blockCloud, new Vector3(posX, posY+0.5f, posZ), Quaternion.identity);
+					Instantiate(blockCloud, new Vector3(posX, posY+0.5f, posZ), Quaternion.identity);
 					
 				}
 			}
@@ -1195,11 +1193,9 @@ public class global : MonoBehaviour {
 		Vector3 pos = GameObject.Find("Star"+star).transform.position;
 	
 		Transform starTran = (Transform)Instantiate(starEarnedStars, new Vector3(pos.x+0.64f, pos.y, pos.z+0.64f), Quaternion.identity);
-		GameObject starGO = starTran.gameObject;
 		Transform ringTran = (Transform)Instantiate(starEarnedRing, new Vector3(pos.x+0.64f, pos.y, pos.z+0.64f), Quaternion.identity);
-		GameObject ringGO = ringTran.gameObject;
-		Destroy(starGO.gameObject, 1.0f);
-		Destroy(ringGO.gameObject, 1.0f);
+		Destroy(starTran.gameObject, 1.0f);
+		Destroy(ringTran.gameObject, 1.0f);
 	}
 	
 	// BUTTONS
@@ -1527,14 +1523,14 @@ public class global : MonoBehaviour {
 			int type = System.Array.IndexOf(new string[] {"BombBasic", "BombDmite", "BombTNT", "BombMolotov"}, id) + 1;
 			if (type > 0) currentEditorLevelExplosions[slot] = type;
 			if (id == "BombBasic") {
-				Transform tmpBombTrans = (Transform)Instantiate(bombBasic, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
+				Instantiate(bombBasic, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
 			}
 			else if (id == "BombDmite") {
-				Transform tmpBombTrans = (Transform)Instantiate(bombDmite, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
+				Instantiate(bombDmite, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
 			} else if (id == "BombTNT") {
-				Transform tmpBombTrans = (Transform)Instantiate(bombTNT, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
+				Instantiate(bombTNT, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
 			} else if (id == "BombMolotov") {
-				Transform tmpBombTrans = (Transform)Instantiate(bombMolotov, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
+				Instantiate(bombMolotov, new Vector3(posX+0.4f, posY, posZ+0.4f), Quaternion.identity);
 			}
 		}
 	}
@@ -1753,7 +1749,6 @@ public class global : MonoBehaviour {
 					// A full queue has no zeros to end its line.
 					if (zeroCount == 0) mapsWrite.WriteLine();
 					mapsWrite.WriteLine("-Score-");
-					j = 0;
 					mapsWrite.WriteLine(kept.stars[0] + "," + kept.stars[1]);
 					mapsWrite.WriteLine("-Collectibles-");
 					for (int c = 0; c < 3; c++) {

@@ -149,7 +149,7 @@ public class global : MonoBehaviour {
 		
 		mainScreen = true;
 		
-		tutorialScript = (tutorialScript)GameObject.Find("bg").GetComponent(typeof(tutorialScript));
+		tutorialScript = GameObject.Find("bg").GetComponent<tutorialScript>();
 		
 		// Google Analytics
 		// First, if possible, verify that internet is available

@@ -23,15 +23,15 @@ public class trailerBlockGood : MonoBehaviour {
 			// after blinkTime.
 			if (nextEyes.Equals(string.Empty)) {
 				transform.Find("Eyes").renderer.material.mainTexture = (Texture2D)Resources.Load("eye_blink");				
-				float normEye = eyeQueue[curQueue,1];
+				float eyeCode = eyeQueue[curQueue,1];
 				// Codes above 3, 2, 1 and 0 pick up, down, left and right; otherwise normal.
-				if (normEye > 3)
+				if (eyeCode > 3)
 					nextEyes = "eye_up";
-				else if (normEye > 2)
+				else if (eyeCode > 2)
 					nextEyes = "eye_down";
-				else if (normEye > 1)
+				else if (eyeCode > 1)
 					nextEyes = "eye_left";
-				else if (normEye > 0)
+				else if (eyeCode > 0)
 					nextEyes = "eye_right";
 				else
 					nextEyes = "eye_normal";
